@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Media;
 using CallstoLeadsApp.Shared.Models;
 using CallstoLeadsApp.Shared.Services;
 
@@ -7,7 +6,7 @@ namespace CallstoLeadsApp.Services
 {
     public class CallListenerService : ICallListenerService
     {
-        public event EventHandler<(string phoneNumber, DateTime callTime, string callType)>? CallEnded;
+        public event EventHandler<(string PhoneNumber, DateTime CallTime, string CallType)>? CallEnded;
 
         /// <summary>
         /// Public accessor for Android permission request used by the UI layer.

@@ -58,6 +58,9 @@ namespace CallstoLeadsApp.Shared.Configuration
             return $"{BaseUrl}/{endpoint}";
         }
 
+        // Sign-in
+        public static string AuthLoginEndpoint => BuildEndpoint("AuthAPI/login");
+
         // Leads
         public static string LeadsCreateEndpoint => BuildEndpoint("LeadsLogAPI/create");
         public static string LeadsGetAllEndpoint => BuildEndpoint("LeadsLogAPI");

@@ -25,6 +25,6 @@ namespace CallstoLeadsApp.Shared.Services
         /// <summary>
         /// Get current user information
         /// </summary>
-        Task<AuthUser> GetCurrentUserAsync();
+        Task<AuthUser?> GetCurrentUserAsync();
     }
 }
