@@ -60,7 +60,7 @@ namespace Android.Runtime
                 var path = Path.Combine(Folder, table + ".json");
                 var rows = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) as JsonArray ?? new JsonArray() : new JsonArray();
                 rows.Add(row);
-                File.WriteAllText(path, rows.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+                File.WriteAllText(path, rows.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
             }
         }
 

@@ -17,9 +17,11 @@ namespace CallstoLeadsApp.Tests;
 public sealed class TestHost : IDisposable
 {
     private static readonly WebApplicationFactory<Program> _api = StartApi();
+    private readonly TextWriter _console = Console.Out;
 
     public TestHost()
     {
+        Console.SetOut(Log);
         Root = Directory.CreateTempSubdirectory("c2l-").FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "data")).FullName);
         Environment.SetEnvironmentVariable("ANDROID_DEVICE_DIR", Path.Combine(Root, "device"));
@@ -39,7 +41,38 @@ public sealed class TestHost : IDisposable
 
     public string Root { get; }
 
+    /// <summary>
+    /// What the stand-in phone wrote to its log during the test.
+    /// </summary>
+    public StringWriter Log { get; } = new();
+
     public static void AddRow(string table, JsonObject row) => Android.Runtime.Device.AppendRow(table, row);
+
+    public static void AddCall(string number, DateTimeOffset began, int seconds, int type = 1, string? name = null, string? subscription = "1")
+    {
+        var row = new JsonObject { ["number"] = number, ["date"] = began.ToUnixTimeMilliseconds(), ["duration"] = seconds, ["type"] = type, ["name"] = name };
+        if (subscription != null) row["subscription_id"] = subscription;
+        AddRow("call_log", row);
+    }
+
+    /// <summary>
+    /// Writes an audio file of the given size and its media store row.
+    /// </summary>
+    public string AddRecording(string relativePath, DateTimeOffset added, int seconds, int size = 4096)
+    {
+        var path = Path.Combine(Root, "storage", relativePath);
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        File.WriteAllBytes(path, new byte[size]);
+        AddRow("media_audio", new JsonObject
+        {
+            ["_data"] = path, ["_display_name"] = Path.GetFileName(path), ["date_added"] = added.ToUnixTimeSeconds(),
+            ["duration"] = seconds * 1000L, ["_size"] = size
+        });
+        return path;
+    }
+
+    public static void Install(string package) =>
+        AddRow("packages", new JsonObject { ["package"] = package, ["schemes"] = new JsonArray("whatsapp", "https") });
 
     private static WebApplicationFactory<Program> StartApi()
     {
@@ -51,6 +84,7 @@ public sealed class TestHost : IDisposable
 
     public void Dispose()
     {
+        Console.SetOut(_console);
         Android.Runtime.Device.Online = true;
         try { Directory.Delete(Root, true); } catch (IOException) { }
     }
