@@ -13,7 +13,11 @@ public class MainPage : ContentPage
         Content = new BlazorWebView
         {
             HostPage = "wwwroot/index.html",
-            RootComponents = { new RootComponent { Selector = "#app", ComponentType = typeof(Routes) } }
+            RootComponents =
+            {
+                new RootComponent { Selector = "#app", ComponentType = typeof(Routes) },
+                new RootComponent { Selector = "#call-popup-launcher", ComponentType = typeof(CallPopupLauncher) }
+            }
         };
     }
 }

@@ -25,6 +25,24 @@ namespace Android.Content
         };
 
         public virtual void StartActivity(Intent intent) => Device.Log("ActivityManager", "START " + intent);
+
+        /// <summary>
+        /// Delivers the intent to a new instance of each receiver that the app's manifest declares
+        /// for its action.
+        /// </summary>
+        public void SendBroadcast(Intent intent)
+        {
+            foreach (var name in Device.ReceiversFor(intent.Action))
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+                if (type != null) ((BroadcastReceiver)Activator.CreateInstance(type)!).OnReceive(this, intent);
+            }
+        }
+    }
+
+    public abstract class BroadcastReceiver
+    {
+        public abstract void OnReceive(Context? context, Intent? intent);
     }
 
     [Flags]
@@ -41,6 +59,8 @@ namespace Android.Content
         public Intent(string action) => Action = action;
 
         public Intent(string action, Net.Uri? uri) : this(action) => Data = uri;
+
+        private readonly Dictionary<string, string?> _extras = new();
 
         public string Action { get; }
         public Net.Uri? Data { get; private set; }
@@ -60,6 +80,14 @@ namespace Android.Content
             Package = packageName;
             return this;
         }
+
+        public Intent PutExtra(string name, string? value)
+        {
+            _extras[name] = value;
+            return this;
+        }
+
+        public string? GetStringExtra(string name) => _extras.GetValueOrDefault(name);
 
         public Intent AddFlags(ActivityFlags flags)
         {

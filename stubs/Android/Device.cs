@@ -2,6 +2,7 @@
 // the package manager and the subscription manager answer from, and the device log.
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Xml.Linq;
 
 namespace Android.Runtime
 {
@@ -63,6 +64,28 @@ namespace Android.Runtime
                 File.WriteAllText(path, rows.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
             }
         }
+
+        /// <summary>
+        /// The installed app's AndroidManifest.xml, beside its assemblies.
+        /// </summary>
+        public static XDocument Manifest
+        {
+            get
+            {
+                var path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+                return File.Exists(path) ? XDocument.Load(path) : new XDocument(new XElement("manifest"));
+            }
+        }
+
+        public static XNamespace AndroidNamespace { get; } = "http://schemas.android.com/apk/res/android";
+
+        /// <summary>
+        /// The class names of the manifest's receivers whose intent filter has the action.
+        /// </summary>
+        public static IEnumerable<string> ReceiversFor(string action) =>
+            Manifest.Descendants("receiver")
+                .Where(r => r.Descendants("action").Any(a => (string?)a.Attribute(AndroidNamespace + "name") == action))
+                .Select(r => (string)r.Attribute(AndroidNamespace + "name")!);
 
         /// <summary>
         /// The device log (logcat): what the phone shows the user goes here.

@@ -203,6 +203,16 @@ namespace Android.Provider
 
 namespace Android.Telephony
 {
+    public static class TelephonyManager
+    {
+        public const string ActionPhoneStateChanged = "android.intent.action.PHONE_STATE";
+        public const string ExtraState = "state";
+        public const string ExtraIncomingNumber = "incoming_number";
+        public static readonly string ExtraStateIdle = "IDLE";
+        public static readonly string ExtraStateRinging = "RINGING";
+        public static readonly string ExtraStateOffhook = "OFFHOOK";
+    }
+
     public class SubscriptionInfo
     {
         public int SubscriptionId { get; init; }

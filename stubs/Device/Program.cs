@@ -4,7 +4,9 @@
 using System.Reflection;
 using System.Text.Json.Nodes;
 using Android.App;
+using Android.Content;
 using Android.Runtime;
+using Android.Telephony;
 using Microsoft.Maui;
 
 // The app's private files (local storage, sync settings) live in the device folder.
@@ -71,7 +73,8 @@ await application.App!.DisposeAsync();
 
 /// <summary>
 /// Appends the call log row (date = when the call began) and, for a recorded call, copies the
-/// file into the phone's recordings folder and adds its media row.
+/// file into the phone's recordings folder and adds its media row; then sends the call's
+/// phone-state broadcasts.
 /// </summary>
 static void PlaceCall(string number, string type, int seconds, int sim, string? recording)
 {
@@ -107,4 +110,17 @@ static void PlaceCall(string number, string type, int seconds, int sim, string? 
         });
     }
     Device.Log("Telephony", $"{type} call {number}, {seconds} s, SIM {sim}" + (recording != null ? ", recorded" : ""));
+
+    var states = typeCode switch
+    {
+        1 => new[] { TelephonyManager.ExtraStateRinging, TelephonyManager.ExtraStateOffhook, TelephonyManager.ExtraStateIdle },
+        2 => new[] { TelephonyManager.ExtraStateOffhook, TelephonyManager.ExtraStateIdle },
+        _ => new[] { TelephonyManager.ExtraStateRinging, TelephonyManager.ExtraStateIdle }
+    };
+    foreach (var state in states)
+    {
+        Application.Context.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged)
+            .PutExtra(TelephonyManager.ExtraState, state)
+            .PutExtra(TelephonyManager.ExtraIncomingNumber, number));
+    }
 }

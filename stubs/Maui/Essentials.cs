@@ -1,6 +1,6 @@
 // Stand-in for MAUI Essentials on Android: permissions granted as the app's manifest declares,
 // device info, connectivity from the stand-in phone, and the main thread.
-using System.Xml.Linq;
+using Android.Runtime;
 
 namespace Microsoft.Maui.ApplicationModel
 {
@@ -26,11 +26,8 @@ namespace Microsoft.Maui.ApplicationModel
 
             public Task<PermissionStatus> CheckStatusAsync()
             {
-                var path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
-                XNamespace android = "http://schemas.android.com/apk/res/android";
-                var declared = File.Exists(path)
-                    ? XDocument.Load(path).Descendants("uses-permission").Select(e => (string?)e.Attribute(android + "name")).ToHashSet()
-                    : new HashSet<string?>();
+                var declared = Device.Manifest.Descendants("uses-permission")
+                    .Select(e => (string?)e.Attribute(Device.AndroidNamespace + "name")).ToHashSet();
                 return Task.FromResult(RequiredPermissions.All(declared.Contains) ? PermissionStatus.Granted : PermissionStatus.Denied);
             }
         }

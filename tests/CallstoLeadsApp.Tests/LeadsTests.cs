@@ -123,16 +123,4 @@ public class LeadsTests : IDisposable
         Assert.Equal("Pending", brokenDetail.Lead!.Status);
         Assert.False(brokenDetail.IsUpdating);
     }
-
-    private sealed class ThrowingLeadApi : ILeadApiService
-    {
-        private static Task<T> Down<T>() => throw new HttpRequestException("API down");
-        public Task<ApiResponse<List<LeadModel>>> GetAllLeadsAsync(int? userId = null) => Down<ApiResponse<List<LeadModel>>>();
-        public Task<ApiResponse<LeadModel>> CreateLeadAsync(LeadModel lead) => Down<ApiResponse<LeadModel>>();
-        public Task<ApiResponse<LeadModel>> GetLeadByIdAsync(int id) => Down<ApiResponse<LeadModel>>();
-        public Task<ApiResponse<LeadModel>> UpdateLeadAsync(int id, LeadModel lead) => Down<ApiResponse<LeadModel>>();
-        public Task<ApiResponse<bool>> DeleteLeadAsync(int id) => Down<ApiResponse<bool>>();
-        public Task<ApiResponse<LeadModel>> UpdateLeadStatusAsync(int id, string status) => Down<ApiResponse<LeadModel>>();
-        public Task<ApiResponse<bool>> AddFollowUpAsync(LeadFollowUpModel followUp) => Down<ApiResponse<bool>>();
-    }
 }

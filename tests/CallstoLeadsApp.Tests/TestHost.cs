@@ -1,6 +1,8 @@
 using System.Text.Json.Nodes;
 using CallstoLeadsApi;
 using CallstoLeadsApp.Shared.Configuration;
+using CallstoLeadsApp.Shared.Models;
+using CallstoLeadsApp.Shared.Services;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -21,6 +23,7 @@ public sealed class TestHost : IDisposable
 
     public TestHost()
     {
+        Bunit.BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(15);
         Console.SetOut(Log);
         Root = Directory.CreateTempSubdirectory("c2l-").FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "data")).FullName);
@@ -88,4 +91,19 @@ public sealed class TestHost : IDisposable
         Android.Runtime.Device.Online = true;
         try { Directory.Delete(Root, true); } catch (IOException) { }
     }
+}
+
+/// <summary>
+/// A lead API whose every call throws, as a broken network would.
+/// </summary>
+internal sealed class ThrowingLeadApi : ILeadApiService
+{
+    private static Task<T> Down<T>() => throw new HttpRequestException("API down");
+    public Task<ApiResponse<List<LeadModel>>> GetAllLeadsAsync(int? userId = null) => Down<ApiResponse<List<LeadModel>>>();
+    public Task<ApiResponse<LeadModel>> CreateLeadAsync(LeadModel lead) => Down<ApiResponse<LeadModel>>();
+    public Task<ApiResponse<LeadModel>> GetLeadByIdAsync(int id) => Down<ApiResponse<LeadModel>>();
+    public Task<ApiResponse<LeadModel>> UpdateLeadAsync(int id, LeadModel lead) => Down<ApiResponse<LeadModel>>();
+    public Task<ApiResponse<bool>> DeleteLeadAsync(int id) => Down<ApiResponse<bool>>();
+    public Task<ApiResponse<LeadModel>> UpdateLeadStatusAsync(int id, string status) => Down<ApiResponse<LeadModel>>();
+    public Task<ApiResponse<bool>> AddFollowUpAsync(LeadFollowUpModel followUp) => Down<ApiResponse<bool>>();
 }

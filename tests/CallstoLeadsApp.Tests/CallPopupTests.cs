@@ -1,0 +1,118 @@
+using Android.Content;
+using Android.Runtime;
+using Android.Telephony;
+using Bunit;
+using CallstoLeadsApp.Services;
+using CallstoLeadsApp.Shared.Configuration;
+using CallstoLeadsApp.Shared.Models;
+using CallstoLeadsApp.Shared.Pages;
+using CallstoLeadsApp.Shared.Services;
+using CallstoLeadsApp.ViewModels;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace CallstoLeadsApp.Tests;
+
+public class CallPopupTests : IDisposable
+{
+    private readonly TestHost _host = new();
+    private readonly MainApplication _application = new(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+
+    public CallPopupTests() => _application.OnCreate();
+
+    public void Dispose()
+    {
+        _application.App!.DisposeAsync().AsTask().Wait();
+        _host.Dispose();
+    }
+
+    private void PhoneState(string state, string? number = null) =>
+        _application.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged)
+            .PutExtra(TelephonyManager.ExtraState, state)
+            .PutExtra(TelephonyManager.ExtraIncomingNumber, number));
+
+    [Fact]
+    public void TheReceiverTurnsPhoneStatesIntoEndedCalls()
+    {
+        var ended = new List<(string PhoneNumber, DateTime CallTime, string CallType)>();
+        _application.Services.GetRequiredService<CallListenerService>().CallEnded += (_, call) => ended.Add(call);
+        var before = DateTime.UtcNow;
+
+        PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
+        PhoneState(TelephonyManager.ExtraStateOffhook, "+919811111111");
+        PhoneState(TelephonyManager.ExtraStateIdle);
+        PhoneState(TelephonyManager.ExtraStateOffhook);
+        PhoneState(TelephonyManager.ExtraStateOffhook, "+919822222222");
+        PhoneState(TelephonyManager.ExtraStateRinging, "+919833333333");
+        PhoneState(TelephonyManager.ExtraStateIdle, "+919833333333");
+        PhoneState(TelephonyManager.ExtraStateRinging, "+919844444444");
+        PhoneState(TelephonyManager.ExtraStateIdle, "+919844444444");
+
+        Assert.Equal(new[] { ("+919811111111", "Incoming"), ("+919822222222", "Outgoing"), ("+919844444444", "Missed") },
+            ended.Select(c => (c.PhoneNumber, c.CallType)));
+        Assert.All(ended, c => Assert.InRange(c.CallTime, before, DateTime.UtcNow));
+    }
+
+    [Fact]
+    public void AnEndedCallOpensThePopupWhoseLeadFormSavesTheLead()
+    {
+        _application.Services.GetRequiredService<IAuthService>().LoginAsync("demo@example.com", "demo123").Wait();
+        TestHost.AddRow("contacts", new System.Text.Json.Nodes.JsonObject { ["display_name"] = "Ravi", ["data1"] = "+919811111111" });
+        using var context = new BunitContext();
+        context.Services.AddFallbackServiceProvider(_application.Services);
+        var navigation = context.Services.GetRequiredService<NavigationManager>();
+        context.Render<CallPopupLauncher>();
+
+        PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
+        PhoneState(TelephonyManager.ExtraStateIdle, "+919811111111");
+
+        Assert.Equal("http://localhost/call-popup", navigation.Uri);
+        var popup = context.Render<CallPopup>();
+        popup.WaitForAssertion(() => Assert.Equal("Ravi", popup.Find(".cp-name").TextContent));
+        popup.Find("#markLead").Click();
+        popup.WaitForAssertion(() => Assert.Equal("+919811111111", popup.Find("#phone").GetAttribute("value")));
+        var storage = _application.Services.GetRequiredService<ILocalStorageService>();
+        Assert.Equal("LEAD", storage.GetAsync<CallInfoModel>("current_call").Result!.CallType);
+        popup.Find("#inquiryType").Change("Mosquito Net");
+        popup.Find("#saveLead").Click();
+        popup.WaitForAssertion(() => Assert.Contains("Lead saved successfully!", popup.Markup));
+        Assert.Equal(("+919811111111", "Mosquito Net"), (TestHost.Store.Data.Leads[0].MobileNumber, TestHost.Store.Data.Leads[0].InquiryType));
+
+        var casual = context.Render<CallPopup>();
+        casual.Find("#markCasual").Click();
+        casual.WaitForAssertion(() => Assert.Equal("http://localhost/callhistory", navigation.Uri));
+        Assert.Equal("CASUAL", storage.GetAsync<CallInfoModel>("current_call").Result!.CallType);
+    }
+
+    [Fact]
+    public async Task TheLeadFormValidatesReportsFailuresAndKeepsABackupWhenTheApiThrows()
+    {
+        var storage = new LocalStorageService();
+        var form = new LeadFormViewModel(new LeadApiService(new HttpClient()), storage);
+        await form.SaveFormAsync();
+        Assert.Equal("Phone number is required", form.ErrorMessage);
+        form.PhoneNumber = "+919811111111";
+        await form.SaveFormAsync();
+        Assert.Equal("Inquiry type is required", form.ErrorMessage);
+
+        form.InquiryType = "Bird Net";
+        form.Summary = "Two balconies";
+        ApiConfiguration.SetBaseUrl("http://localhost:9/api");
+        await form.SaveFormAsync();
+        Assert.False(string.IsNullOrEmpty(form.ErrorMessage));
+        Assert.False(await storage.ContainsKeyAsync("temp_lead_form"));
+
+        var throwing = new LeadFormViewModel(new ThrowingLeadApi(), storage)
+        {
+            PhoneNumber = "+919811111111", InquiryType = "Bird Net", Summary = "Two balconies", CallDateTime = new DateTime(2026, 12, 1, 10, 0, 0)
+        };
+        await throwing.SaveFormAsync();
+        Assert.Equal("Error: API down", throwing.ErrorMessage);
+        Assert.False(throwing.IsSubmitting);
+
+        var restored = new LeadFormViewModel(new ThrowingLeadApi(), storage);
+        await restored.LoadSavedFormAsync();
+        Assert.Equal(("+919811111111", "Bird Net", "Two balconies", new DateTime(2026, 12, 1, 10, 0, 0)),
+            (restored.PhoneNumber, restored.InquiryType, restored.Summary, restored.CallDateTime));
+    }
+}
