@@ -40,6 +40,8 @@ public static class MauiProgram
         builder.Services.AddSingleton<IFormFactor, FormFactor>();
         builder.Services.AddSingleton<IConnectivityProvider, MauiConnectivityProvider>();
         builder.Services.AddSingleton<ICallRecordingUploadService, CallRecordingUploadService>();
+        builder.Services.AddSingleton<ICallLogSyncService, CallLogSyncService>();
+        builder.Services.AddSingleton<IBackgroundSyncController, BackgroundSyncController>();
 
         builder.Services.AddTransient<CallHistoryViewModel>();
         builder.Services.AddTransient<LeadsListViewModel>();

@@ -23,7 +23,10 @@ public class CallHistoryPageTests : IDisposable
         context.Services.AddFallbackServiceProvider(app.Services);
 
         var page = context.Render<CallHistory>();
-        page.WaitForAssertion(() => page.Find(".ch-btn--lead").Click());
+        // Loading renders once, the loaded calls once, and the end of the sync that follows once.
+        page.WaitForState(() => page.RenderCount == 3);
+        Assert.Equal("+919876543210", Assert.Single(TestHost.Store.Data.CallLogs).PhoneNumber);
+        page.Find(".ch-btn--lead").Click();
         page.Find("#location").Change("Powai");
         page.Find("#saveLead").Click();
         Assert.Contains("Please select an inquiry type", page.Markup);

@@ -79,6 +79,7 @@ public class CallPopupTests : IDisposable
         Assert.Equal(("+919811111111", "Mosquito Net"), (TestHost.Store.Data.Leads[0].MobileNumber, TestHost.Store.Data.Leads[0].InquiryType));
 
         var casual = context.Render<CallPopup>();
+        casual.WaitForAssertion(() => Assert.Equal("Ravi", casual.Find(".cp-name").TextContent));
         casual.Find("#markCasual").Click();
         casual.WaitForAssertion(() => Assert.Equal("http://localhost/callhistory", navigation.Uri));
         Assert.Equal("CASUAL", storage.GetAsync<CallInfoModel>("current_call").Result!.CallType);

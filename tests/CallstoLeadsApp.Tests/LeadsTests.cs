@@ -47,7 +47,8 @@ public class LeadsTests : IDisposable
 
         var detail = context.Render<LeadDetail>(p => p.Add(d => d.Id, stored.Id));
         detail.WaitForAssertion(() => detail.Find("#status").Change("Site Visit"));
-        detail.WaitForAssertion(() => Assert.Equal("Site Visit", TestHost.Store.Data.Leads[0].Status));
+        detail.WaitForAssertion(() => Assert.False(detail.Find("#status").HasAttribute("disabled")));
+        Assert.Equal("Site Visit", TestHost.Store.Data.Leads[0].Status);
         detail.Find("#followUpType").Change("WhatsApp");
         detail.Find("#followUpNotes").Change("Sent the price list");
         detail.Find("#addFollowUp").Click();

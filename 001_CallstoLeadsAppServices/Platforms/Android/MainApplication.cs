@@ -1,5 +1,7 @@
 using Android.App;
 using Android.Runtime;
+using CallstoLeadsApp.Services;
+using CallstoLeadsApp.Shared.Services;
 
 namespace CallstoLeadsApp;
 
@@ -12,4 +14,26 @@ public class MainApplication : MauiApplication
     }
 
     protected override MauiApp CreateMauiApp() => MauiProgram.CreateMauiApp();
+
+    /// <summary>
+    /// Runs whenever Android starts the app's process, also for a phone-state broadcast with no
+    /// page open: ended calls are pushed from here, and the saved sync settings are applied.
+    /// </summary>
+    public override void OnCreate()
+    {
+        base.OnCreate();
+        Services.GetRequiredService<CallListenerService>().CallEnded += OnCallEnded;
+        Services.GetRequiredService<IBackgroundSyncController>().Apply(SyncPrefs.LoadSettings());
+    }
+
+    /// <summary>
+    /// The ended call's own row is the newest call log row for its number.
+    /// </summary>
+    private async void OnCallEnded(object? sender, (string PhoneNumber, DateTime CallTime, string CallType) call)
+    {
+        var calls = await Services.GetRequiredService<ICallListenerService>().GetCallHistoryAsync();
+        var row = calls.Where(c => c.PhoneNumber == call.PhoneNumber).MaxBy(c => c.CallTime);
+        if (row != null)
+            await Services.GetRequiredService<ICallLogSyncService>().PushCallAsync(row);
+    }
 }
