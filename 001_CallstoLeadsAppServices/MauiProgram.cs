@@ -43,6 +43,15 @@ public static class MauiProgram
         builder.Services.AddSingleton<ICallLogSyncService, CallLogSyncService>();
         builder.Services.AddSingleton<IBackgroundSyncController, BackgroundSyncController>();
 
+        builder.Services.AddSingleton<ITranscriptionStore, TranscriptionStore>();
+        builder.Services.AddSingleton<ITranscriptionSummarizer, TranscriptionSummarizer>();
+        builder.Services.AddSingleton<ITranscriptionSyncService, TranscriptionSyncService>();
+        builder.Services.AddSingleton<ISpeechToTextEngine>(sp => new SpeechToTextEngine(
+            sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<IConnectivityProvider>(), builder.Configuration["SpeechToTextUrl"]));
+        builder.Services.AddSingleton<ICallRecordingLocator, CallRecordingLocator>();
+        builder.Services.AddSingleton<IDeviceLocationProvider, DeviceLocationProvider>();
+        builder.Services.AddSingleton<IVoiceToTextService, VoiceToTextService>();
+
         builder.Services.AddTransient<CallHistoryViewModel>();
         builder.Services.AddTransient<LeadsListViewModel>();
         builder.Services.AddTransient<LeadDetailViewModel>();

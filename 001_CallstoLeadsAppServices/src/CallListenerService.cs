@@ -273,9 +273,9 @@ var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
             "miui/sound_recorder", "sound_recorder", "recordings"
         };
 
-        private sealed record RecordingCandidate(string Path, string Haystack, long DateAddedSec, long DurationSec);
+        internal sealed record RecordingCandidate(string Path, string Haystack, long DateAddedSec, long DurationSec);
 
-        private static List<RecordingCandidate> QueryRecordingCandidates(DateTime oldestCallUtc)
+        internal static List<RecordingCandidate> QueryRecordingCandidates(DateTime oldestCallUtc)
         {
             var list = new List<RecordingCandidate>();
             var context = Android.App.Application.Context;
@@ -326,7 +326,7 @@ var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
         /// <summary>
         /// Best recording for a call: phone number in the filename + time proximity.
         /// </summary>
-        private static string? MatchRecording(CallHistoryModel call, List<RecordingCandidate> candidates, HashSet<string> used)
+        internal static string? MatchRecording(CallHistoryModel call, List<RecordingCandidate> candidates, HashSet<string> used)
         {
             var digits = new string((call.PhoneNumber ?? "").Where(char.IsDigit).ToArray());
             // Only the last 10 digits are kept, so a country prefix does not block a filename

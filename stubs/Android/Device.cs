@@ -32,6 +32,11 @@ namespace Android.Runtime
 
         public static event EventHandler<bool>? OnlineChanged;
 
+        /// <summary>
+        /// The phone's position fix; null while it has none.
+        /// </summary>
+        public static (double Latitude, double Longitude)? Position { get; set; }
+
         public static string Folder
         {
             get

@@ -103,5 +103,3 @@ api.MapGet("/CallTranscriptionAPI/{userId:int}", (int userId, ApiStore store) =>
     Ok(store.Read(d => d.Transcriptions.Where(t => t.UserId == userId).OrderByDescending(t => t.CallTime).ToList())));
 
 app.Run();
-
-public partial class Program { }

@@ -26,7 +26,7 @@ application.OnCreate();
 ((MauiAppCompatActivity)Activator.CreateInstance(launcherType)!).PerformCreate();
 Device.Log("ActivityManager", $"Displayed {launcherType.FullName}; device folder {Device.Folder}");
 
-const string Help = "commands: call NUMBER incoming|outgoing|missed SECONDS [SIM] [RECORDING], contact NUMBER NAME, install PACKAGE, tap ITEM, offline, online, quit";
+const string Help = "commands: call NUMBER incoming|outgoing|missed SECONDS [SIM] [RECORDING], contact NUMBER NAME, install PACKAGE, tap ITEM, location LAT LON, offline, online, quit";
 Console.WriteLine(Help);
 string? line;
 while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -50,6 +50,10 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
                 break;
             case "tap" when words.Length == 2:
                 AlertDialog.Shown?.Tap(int.Parse(words[1]));
+                break;
+            case "location" when words.Length == 3:
+                Device.Position = (double.Parse(words[1]), double.Parse(words[2]));
+                Device.Log("Location", $"fix at {words[1]}, {words[2]}");
                 break;
             case "offline":
             case "online":

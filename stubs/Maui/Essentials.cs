@@ -128,3 +128,59 @@ namespace Microsoft.Maui.Networking
         }
     }
 }
+
+namespace Microsoft.Maui.Devices.Sensors
+{
+    public enum GeolocationAccuracy
+    {
+        Default,
+        Lowest,
+        Low,
+        Medium,
+        High,
+        Best
+    }
+
+    public class GeolocationRequest
+    {
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
+        {
+            DesiredAccuracy = accuracy;
+            Timeout = timeout;
+        }
+
+        public GeolocationAccuracy DesiredAccuracy { get; }
+        public TimeSpan Timeout { get; }
+    }
+
+    public class Location
+    {
+        public Location(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; }
+        public double Longitude { get; }
+    }
+
+    public interface IGeolocation
+    {
+        Task<Location?> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken);
+    }
+
+    /// <summary>
+    /// Answers with the stand-in phone's position; none while it has no fix.
+    /// </summary>
+    public static class Geolocation
+    {
+        public static IGeolocation Default { get; } = new PhoneGeolocation();
+
+        private sealed class PhoneGeolocation : IGeolocation
+        {
+            public Task<Location?> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) =>
+                Task.FromResult(Android.Runtime.Device.Position is { } p ? new Location(p.Latitude, p.Longitude) : null);
+        }
+    }
+}

@@ -18,7 +18,8 @@ namespace CallstoLeadsApp.Tests;
 /// </summary>
 public sealed class TestHost : IDisposable
 {
-    private static readonly WebApplicationFactory<Program> _api = StartApi();
+    private static readonly WebApplicationFactory<ApiStore> _api = Start<ApiStore>();
+    private static readonly Lazy<WebApplicationFactory<SpeechToText.Transcriber>> _speechToText = new(Start<SpeechToText.Transcriber>);
     private readonly TextWriter _console = Console.Out;
 
     public TestHost()
@@ -37,8 +38,9 @@ public sealed class TestHost : IDisposable
         });
     }
 
-    public static string BaseUrl { get; } =
-        _api.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First() + "/api";
+    public static string BaseUrl { get; } = AddressOf(_api.Services) + "/api";
+
+    public static string SpeechToTextUrl => AddressOf(_speechToText.Value.Services) + "/transcribe";
 
     public static ApiStore Store => _api.Services.GetRequiredService<ApiStore>();
 
@@ -59,17 +61,21 @@ public sealed class TestHost : IDisposable
     }
 
     /// <summary>
-    /// Writes an audio file of the given size and its media store row.
+    /// Writes an audio file and its media store row: silence of the given size, or the speech
+    /// that Debian's flite says in its "slt" voice.
     /// </summary>
-    public string AddRecording(string relativePath, DateTimeOffset added, int seconds, int size = 4096)
+    public string AddRecording(string relativePath, DateTimeOffset added, int seconds, int size = 4096, string? speech = null)
     {
         var path = Path.Combine(Root, "storage", relativePath);
         Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-        File.WriteAllBytes(path, new byte[size]);
+        if (speech == null)
+            File.WriteAllBytes(path, new byte[size]);
+        else
+            System.Diagnostics.Process.Start("flite", new[] { "-voice", "slt", "-t", speech, "-o", path }).WaitForExit();
         AddRow("media_audio", new JsonObject
         {
             ["_data"] = path, ["_display_name"] = Path.GetFileName(path), ["date_added"] = added.ToUnixTimeSeconds(),
-            ["duration"] = seconds * 1000L, ["_size"] = size
+            ["duration"] = seconds * 1000L, ["_size"] = new FileInfo(path).Length
         });
         return path;
     }
@@ -77,18 +83,21 @@ public sealed class TestHost : IDisposable
     public static void Install(string package) =>
         AddRow("packages", new JsonObject { ["package"] = package, ["schemes"] = new JsonArray("whatsapp", "https") });
 
-    private static WebApplicationFactory<Program> StartApi()
+    private static WebApplicationFactory<T> Start<T>() where T : class
     {
-        var factory = new WebApplicationFactory<Program>();
+        var factory = new WebApplicationFactory<T>();
         factory.UseKestrel(0);
         factory.StartServer();
         return factory;
     }
 
+    private static string AddressOf(IServiceProvider services) =>
+        services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+
     public void Dispose()
     {
         Console.SetOut(_console);
-        Android.Runtime.Device.Online = true;
+        if (!Android.Runtime.Device.Online) Android.Runtime.Device.Online = true;
         try { Directory.Delete(Root, true); } catch (IOException) { }
     }
 }

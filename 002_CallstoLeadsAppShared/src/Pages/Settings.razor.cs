@@ -1,4 +1,5 @@
 using CallstoLeadsApp.Shared.Services;
+using CallstoLeadsApp.Shared.VoiceToText;
 using Microsoft.AspNetCore.Components;
 
 namespace CallstoLeadsApp.Shared.Pages;
@@ -8,6 +9,8 @@ public partial class Settings : ComponentBase
     private SyncSettings _settings = new();
     private SyncStatus   _status   = new();
     private bool _saved;
+    private IVoiceToTextService? _voiceToText;
+    private bool _voiceToTextEnabled;
 
     [Inject] private IServiceProvider ServiceProvider { get; set; } = null!;
 
@@ -16,6 +19,18 @@ public partial class Settings : ComponentBase
         _settings = SyncPrefs.LoadSettings();
         _status   = SyncPrefs.LoadStatus();
     }
+
+    /// <summary>
+    /// Voice-to-text is optional like the controller: without it the toggle is not shown.
+    /// </summary>
+    protected override async Task OnInitializedAsync()
+    {
+        _voiceToText = ServiceProvider.GetService(typeof(IVoiceToTextService)) as IVoiceToTextService;
+        if (_voiceToText != null)
+            _voiceToTextEnabled = await _voiceToText.IsEnabledAsync();
+    }
+
+    private Task ToggleVoiceToTextAsync() => _voiceToText!.SetEnabledAsync(_voiceToTextEnabled);
 
     private async Task SaveAsync()
     {
