@@ -120,7 +120,7 @@ namespace Android.Content
                 {
                     _ when text == Provider.CallLog.Calls.ContentUri.ToString() => "call_log",
                     _ when text == Provider.ContactsContract.CommonDataKinds.Phone.ContentUri.ToString() => "contacts",
-                    _ when text == Provider.MediaStore.Audio.Media.ExternalContentUri.ToString() => "media_audio",
+                    _ when text == Provider.MediaStore.Audio.Media.ExternalContentUri?.ToString() => "media_audio",
                     _ => null
                 };
                 if (table == null) return null;

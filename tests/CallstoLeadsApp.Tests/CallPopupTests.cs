@@ -1,5 +1,3 @@
-using Android.Content;
-using Android.Runtime;
 using Android.Telephony;
 using Bunit;
 using CallstoLeadsApp.Services;
@@ -16,20 +14,13 @@ namespace CallstoLeadsApp.Tests;
 public class CallPopupTests : IDisposable
 {
     private readonly TestHost _host = new();
-    private readonly MainApplication _application = new(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-
-    public CallPopupTests() => _application.OnCreate();
+    private readonly MainApplication _application = TestHost.Boot();
 
     public void Dispose()
     {
         _application.App!.DisposeAsync().AsTask().Wait();
         _host.Dispose();
     }
-
-    private void PhoneState(string state, string? number = null) =>
-        _application.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged)
-            .PutExtra(TelephonyManager.ExtraState, state)
-            .PutExtra(TelephonyManager.ExtraIncomingNumber, number));
 
     [Fact]
     public void TheReceiverTurnsPhoneStatesIntoEndedCalls()
@@ -38,15 +29,15 @@ public class CallPopupTests : IDisposable
         _application.Services.GetRequiredService<CallListenerService>().CallEnded += (_, call) => ended.Add(call);
         var before = DateTime.UtcNow;
 
-        PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
-        PhoneState(TelephonyManager.ExtraStateOffhook, "+919811111111");
-        PhoneState(TelephonyManager.ExtraStateIdle);
-        PhoneState(TelephonyManager.ExtraStateOffhook);
-        PhoneState(TelephonyManager.ExtraStateOffhook, "+919822222222");
-        PhoneState(TelephonyManager.ExtraStateRinging, "+919833333333");
-        PhoneState(TelephonyManager.ExtraStateIdle, "+919833333333");
-        PhoneState(TelephonyManager.ExtraStateRinging, "+919844444444");
-        PhoneState(TelephonyManager.ExtraStateIdle, "+919844444444");
+        TestHost.PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
+        TestHost.PhoneState(TelephonyManager.ExtraStateOffhook, "+919811111111");
+        TestHost.PhoneState(TelephonyManager.ExtraStateIdle);
+        TestHost.PhoneState(TelephonyManager.ExtraStateOffhook);
+        TestHost.PhoneState(TelephonyManager.ExtraStateOffhook, "+919822222222");
+        TestHost.PhoneState(TelephonyManager.ExtraStateRinging, "+919833333333");
+        TestHost.PhoneState(TelephonyManager.ExtraStateIdle, "+919833333333");
+        TestHost.PhoneState(TelephonyManager.ExtraStateRinging, "+919844444444");
+        TestHost.PhoneState(TelephonyManager.ExtraStateIdle, "+919844444444");
 
         Assert.Equal(new[] { ("+919811111111", "Incoming"), ("+919822222222", "Outgoing"), ("+919844444444", "Missed") },
             ended.Select(c => (c.PhoneNumber, c.CallType)));
@@ -63,8 +54,8 @@ public class CallPopupTests : IDisposable
         var navigation = context.Services.GetRequiredService<NavigationManager>();
         context.Render<CallPopupLauncher>();
 
-        PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
-        PhoneState(TelephonyManager.ExtraStateIdle, "+919811111111");
+        TestHost.PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
+        TestHost.PhoneState(TelephonyManager.ExtraStateIdle, "+919811111111");
 
         Assert.Equal("http://localhost/call-popup", navigation.Uri);
         var popup = context.Render<CallPopup>();

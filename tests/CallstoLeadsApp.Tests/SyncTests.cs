@@ -1,5 +1,3 @@
-using Android.Content;
-using Android.Runtime;
 using Android.Telephony;
 using AndroidX.Work;
 using CallstoLeadsApp.Services;
@@ -80,16 +78,14 @@ public class SyncTests : IDisposable
     public async Task TheAppPushesEndedCallsSchedulesBackgroundSyncAndItsWorkSyncs()
     {
         SyncPrefs.SaveSettings(new SyncSettings { SyncIntervalMinutes = 1 });
-        var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-        application.OnCreate();
+        var application = TestHost.Boot();
         await using var app = application.App!;
         Assert.Contains("WorkManager: enqueued call-log-sync every 15 min", _host.Log.ToString());
         await application.Services.GetRequiredService<IAuthService>().LoginAsync("demo@example.com", "demo123");
 
         TestHost.AddCall("+919811111111", DateTimeOffset.UtcNow.AddSeconds(-40), 40);
-        foreach (var state in new[] { TelephonyManager.ExtraStateOffhook, TelephonyManager.ExtraStateIdle })
-            application.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged)
-                .PutExtra(TelephonyManager.ExtraState, state).PutExtra(TelephonyManager.ExtraIncomingNumber, "+919811111111"));
+        TestHost.PhoneState(TelephonyManager.ExtraStateOffhook, "+919811111111");
+        TestHost.PhoneState(TelephonyManager.ExtraStateIdle, "+919811111111");
         for (var i = 0; i < 100 && TestHost.Store.Data.CallLogs.Count == 0; i++) await Task.Delay(50);
         Assert.Equal(40, Assert.Single(TestHost.Store.Data.CallLogs).CallDuration);
 

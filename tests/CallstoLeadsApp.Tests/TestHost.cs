@@ -80,6 +80,21 @@ public sealed class TestHost : IDisposable
         return path;
     }
 
+    /// <summary>
+    /// Starts the app's process as Android does for a broadcast: its MainApplication, no activity.
+    /// </summary>
+    public static MainApplication Boot()
+    {
+        var application = new MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
+        application.OnCreate();
+        return application;
+    }
+
+    public static void PhoneState(string state, string? number = null) =>
+        Android.App.Application.Context.SendBroadcast(new Android.Content.Intent(Android.Telephony.TelephonyManager.ActionPhoneStateChanged)
+            .PutExtra(Android.Telephony.TelephonyManager.ExtraState, state)
+            .PutExtra(Android.Telephony.TelephonyManager.ExtraIncomingNumber, number));
+
     public static void Install(string package) =>
         AddRow("packages", new JsonObject { ["package"] = package, ["schemes"] = new JsonArray("whatsapp", "https") });
 

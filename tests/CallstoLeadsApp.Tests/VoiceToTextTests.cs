@@ -1,5 +1,3 @@
-using Android.Content;
-using Android.Runtime;
 using Android.Telephony;
 using Bunit;
 using CallstoLeadsApp.Services.VoiceToText;
@@ -51,8 +49,7 @@ public class VoiceToTextTests : IDisposable
     public async Task ARecordedCallEndsAsASyncedTranscriptOnTheApi()
     {
         Environment.SetEnvironmentVariable("SpeechToTextUrl", TestHost.SpeechToTextUrl);
-        var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-        application.OnCreate();
+        var application = TestHost.Boot();
         await using var app = application.App!;
         var services = application.Services;
         await services.GetRequiredService<IAuthService>().LoginAsync("demo@example.com", "demo123");
@@ -63,8 +60,7 @@ public class VoiceToTextTests : IDisposable
         TestHost.AddCall("+919811111111", ended.AddSeconds(-5), 5);
         var recording = _host.AddRecording("Call/919811111111_call.wav", ended, 5, speech: Speech);
         foreach (var state in new[] { TelephonyManager.ExtraStateRinging, TelephonyManager.ExtraStateOffhook, TelephonyManager.ExtraStateIdle })
-            application.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged)
-                .PutExtra(TelephonyManager.ExtraState, state).PutExtra(TelephonyManager.ExtraIncomingNumber, "+919811111111"));
+            TestHost.PhoneState(state, "+919811111111");
 
         var store = services.GetRequiredService<ITranscriptionStore>();
         var record = await WaitForAsync(async () => (await store.GetAllAsync()).FirstOrDefault(), TranscriptionStatus.Synced);
