@@ -1,3 +1,4 @@
+// Stand-in for the backend API: its data, kept in memory or in one JSON file.
 using System.Text.Json;
 
 namespace CallstoLeadsApi;

@@ -1,3 +1,4 @@
+// Stand-in for the speech-to-text service: the transcription itself, by Debian's sox and pocketsphinx.
 using System.Diagnostics;
 
 namespace SpeechToText;
