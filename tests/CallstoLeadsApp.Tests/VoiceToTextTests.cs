@@ -78,7 +78,7 @@ public class VoiceToTextTests : IDisposable
         var page = context.Render<Transcriptions>();
         page.WaitForAssertion(() => Assert.Equal("Synced", page.Find(".tr-badge").TextContent));
         page.Find(".tr-btn--open").Click();
-        Assert.Contains($"dat=file://{recording} typ=audio/*", _host.Log.ToString());
+        page.WaitForAssertion(() => Assert.Contains($"dat=file://{recording} typ=audio/*", _host.Log.ToString()));
     }
 
     [Fact]
