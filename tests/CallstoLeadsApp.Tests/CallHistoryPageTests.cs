@@ -26,12 +26,16 @@ public class CallHistoryPageTests : IDisposable
         // Loading renders once, the loaded calls once, and the end of the sync that follows once.
         page.WaitForState(() => page.RenderCount == 3);
         Assert.Equal("+919876543210", Assert.Single(TestHost.Store.Data.CallLogs).PhoneNumber);
-        page.Find(".ch-btn--lead").Click();
-        page.Find("#location").Change("Powai");
-        page.Find("#saveLead").Click();
-        Assert.Contains("Please select an inquiry type", page.Markup);
-        page.Find("#inquiryType").Change("Door Lock");
-        page.Find("#saveLead").Click();
+        // On the renderer's dispatcher, after the loading has let go of it, each event renders at once.
+        await page.InvokeAsync(() =>
+        {
+            page.Find(".ch-btn--lead").Click();
+            page.Find("#location").Change("Powai");
+            page.Find("#saveLead").Click();
+            Assert.Contains("Please select an inquiry type", page.Markup);
+            page.Find("#inquiryType").Change("Door Lock");
+            page.Find("#saveLead").Click();
+        });
 
         page.WaitForAssertion(() => Assert.Contains("Lead saved and WhatsApp opened", page.Markup));
         var lead = Assert.Single(TestHost.Store.Data.Leads);

@@ -45,35 +45,38 @@ public class CallPopupTests : IDisposable
     }
 
     [Fact]
-    public void AnEndedCallOpensThePopupWhoseLeadFormSavesTheLead()
+    public async Task AnEndedCallOpensThePopupWhoseLeadFormSavesTheLead()
     {
-        _application.Services.GetRequiredService<IAuthService>().LoginAsync("demo@example.com", "demo123").Wait();
+        await _application.Services.GetRequiredService<IAuthService>().LoginAsync("demo@example.com", "demo123");
         TestHost.AddRow("contacts", new System.Text.Json.Nodes.JsonObject { ["display_name"] = "Ravi", ["data1"] = "+919811111111" });
         using var context = new BunitContext();
         context.Services.AddFallbackServiceProvider(_application.Services);
         var navigation = context.Services.GetRequiredService<NavigationManager>();
-        context.Render<CallPopupLauncher>();
+        var launcher = context.Render<CallPopupLauncher>();
 
         TestHost.PhoneState(TelephonyManager.ExtraStateRinging, "+919811111111");
         TestHost.PhoneState(TelephonyManager.ExtraStateIdle, "+919811111111");
 
-        Assert.Equal("http://localhost/call-popup", navigation.Uri);
+        launcher.WaitForAssertion(() => Assert.Equal("http://localhost/call-popup", navigation.Uri));
         var popup = context.Render<CallPopup>();
         popup.WaitForAssertion(() => Assert.Equal("Ravi", popup.Find(".cp-name").TextContent));
-        popup.Find("#markLead").Click();
+        await popup.InvokeAsync(() => popup.Find("#markLead").Click());
         popup.WaitForAssertion(() => Assert.Equal("+919811111111", popup.Find("#phone").GetAttribute("value")));
         var storage = _application.Services.GetRequiredService<ILocalStorageService>();
-        Assert.Equal("LEAD", storage.GetAsync<CallInfoModel>("current_call").Result!.CallType);
-        popup.Find("#inquiryType").Change("Mosquito Net");
-        popup.Find("#saveLead").Click();
+        Assert.Equal("LEAD", (await storage.GetAsync<CallInfoModel>("current_call"))!.CallType);
+        await popup.InvokeAsync(() =>
+        {
+            popup.Find("#inquiryType").Change("Mosquito Net");
+            popup.Find("#saveLead").Click();
+        });
         popup.WaitForAssertion(() => Assert.Contains("Lead saved successfully!", popup.Markup));
         Assert.Equal(("+919811111111", "Mosquito Net"), (TestHost.Store.Data.Leads[0].MobileNumber, TestHost.Store.Data.Leads[0].InquiryType));
 
         var casual = context.Render<CallPopup>();
         casual.WaitForAssertion(() => Assert.Equal("Ravi", casual.Find(".cp-name").TextContent));
-        casual.Find("#markCasual").Click();
+        await casual.InvokeAsync(() => casual.Find("#markCasual").Click());
         casual.WaitForAssertion(() => Assert.Equal("http://localhost/callhistory", navigation.Uri));
-        Assert.Equal("CASUAL", storage.GetAsync<CallInfoModel>("current_call").Result!.CallType);
+        Assert.Equal("CASUAL", (await storage.GetAsync<CallInfoModel>("current_call"))!.CallType);
     }
 
     [Fact]

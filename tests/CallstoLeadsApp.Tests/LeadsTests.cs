@@ -32,11 +32,14 @@ public class LeadsTests : IDisposable
 
         var newLead = context.Render<NewLead>();
         newLead.WaitForState(() => newLead.RenderCount > 1);
-        newLead.Find("#phoneNumber").Change("+919812345678");
-        newLead.Find("#contactName").Change("Asha");
-        newLead.Find("#inquiryType").Change("Window Grill");
-        newLead.Find("#location").Change("Thane");
-        newLead.Find("form").Submit();
+        await newLead.InvokeAsync(() =>
+        {
+            newLead.Find("#phoneNumber").Change("+919812345678");
+            newLead.Find("#contactName").Change("Asha");
+            newLead.Find("#inquiryType").Change("Window Grill");
+            newLead.Find("#location").Change("Thane");
+            newLead.Find("form").Submit();
+        });
         newLead.WaitForAssertion(() => Assert.Equal("http://localhost/leads", navigation.Uri));
         var stored = Assert.Single(TestHost.Store.Data.Leads);
         Assert.Equal(1, stored.UserId);
@@ -46,12 +49,15 @@ public class LeadsTests : IDisposable
         Assert.Contains("Asha", list.Find(".ld-card").TextContent);
 
         var detail = context.Render<LeadDetail>(p => p.Add(d => d.Id, stored.Id));
-        detail.WaitForAssertion(() => detail.Find("#status").Change("Site Visit"));
-        detail.WaitForAssertion(() => Assert.False(detail.Find("#status").HasAttribute("disabled")));
-        Assert.Equal("Site Visit", TestHost.Store.Data.Leads[0].Status);
-        detail.Find("#followUpType").Change("WhatsApp");
-        detail.Find("#followUpNotes").Change("Sent the price list");
-        detail.Find("#addFollowUp").Click();
+        detail.WaitForElement("#status");
+        await detail.InvokeAsync(() => detail.Find("#status").Change("Site Visit"));
+        detail.WaitForAssertion(() => Assert.Equal("Site Visit", TestHost.Store.Data.Leads[0].Status));
+        await detail.InvokeAsync(() =>
+        {
+            detail.Find("#followUpType").Change("WhatsApp");
+            detail.Find("#followUpNotes").Change("Sent the price list");
+            detail.Find("#addFollowUp").Click();
+        });
         detail.WaitForAssertion(() => Assert.Contains("Follow-up added", detail.Markup));
         var followUp = Assert.Single(TestHost.Store.Data.FollowUps);
         Assert.Equal((stored.Id, "WhatsApp", "Sent the price list"), (followUp.LeadId, followUp.FollowUpType, followUp.Notes));
@@ -83,14 +89,17 @@ public class LeadsTests : IDisposable
         var page = context.Render<NewLead>();
         page.WaitForState(() => page.RenderCount > 1);
 
-        page.Find("form").Submit();
-        Assert.Contains("Phone number is required", page.Markup);
-        page.Find("#phoneNumber").Change("+919812345678");
-        page.Find("form").Submit();
-        Assert.Contains("Please select an inquiry type", page.Markup);
-        page.Find("#inquiryType").Change("Bird Net");
-        page.Find("form").Submit();
-        Assert.Contains("Location is required", page.Markup);
+        await page.InvokeAsync(() =>
+        {
+            page.Find("form").Submit();
+            Assert.Contains("Phone number is required", page.Markup);
+            page.Find("#phoneNumber").Change("+919812345678");
+            page.Find("form").Submit();
+            Assert.Contains("Please select an inquiry type", page.Markup);
+            page.Find("#inquiryType").Change("Bird Net");
+            page.Find("form").Submit();
+            Assert.Contains("Location is required", page.Markup);
+        });
         Assert.Empty(TestHost.Store.Data.Leads);
     }
 

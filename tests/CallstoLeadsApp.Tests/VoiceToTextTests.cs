@@ -77,7 +77,7 @@ public class VoiceToTextTests : IDisposable
         context.Services.AddSingleton(store);
         var page = context.Render<Transcriptions>();
         page.WaitForAssertion(() => Assert.Equal("Synced", page.Find(".tr-badge").TextContent));
-        page.Find(".tr-btn--open").Click();
+        await page.InvokeAsync(() => page.Find(".tr-btn--open").Click());
         page.WaitForAssertion(() => Assert.Contains($"dat=file://{recording} typ=audio/*", _host.Log.ToString()));
     }
 
@@ -132,7 +132,7 @@ public class VoiceToTextTests : IDisposable
         Assert.Equal((TranscriptionStatus.Pending, "The phone is offline"), (pending.Status, pending.LastError));
 
         Android.Runtime.Device.Online = true;
-        var synced = await WaitForAsync(async () => (await _store.GetAllAsync()).Single(), TranscriptionStatus.Synced);
+        var synced = await WaitForAsync(async () => (await _store.GetAllAsync()).SingleOrDefault(), TranscriptionStatus.Synced);
         Assert.Null(synced.LastError);
         Assert.Single(TestHost.Store.Data.Transcriptions);
     }
