@@ -79,7 +79,7 @@ public sealed class CallLogSyncService : ICallLogSyncService
     }
 
     /// <summary>
-    /// The same identity as a recording upload's: phone number plus UTC ticks of the call time.
+    /// A call is known by the same key as its recording upload.
     /// </summary>
-    private static string Key(CallHistoryModel c) => $"{c.PhoneNumber}|{c.CallTime.ToUniversalTime().Ticks}";
+    private static string Key(CallHistoryModel c) => CallRecordingUploadService.Key(c);
 }

@@ -132,5 +132,5 @@ public sealed class CallRecordingUploadService : ICallRecordingUploadService
     /// A recording's identity is phone number plus UTC ticks of the call time, and a null phone
     /// leaves an empty prefix. Changing this format makes every earlier upload look pending again.
     /// </summary>
-    private static string Key(CallHistoryModel c) => $"{c.PhoneNumber}|{c.CallTime.ToUniversalTime().Ticks}";
+    internal static string Key(CallHistoryModel c) => $"{c.PhoneNumber}|{c.CallTime.ToUniversalTime().Ticks}";
 }
