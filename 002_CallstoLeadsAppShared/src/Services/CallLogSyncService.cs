@@ -7,8 +7,8 @@ namespace CallstoLeadsApp.Shared.Services;
 
 /// <summary>
 /// Sends the device's calls to the server as CallLogAddDto. Like the recording uploads it never
-/// throws, does nothing until signed in, and remembers locally which calls the server has, so a
-/// failed request leaves its calls pending for the next run.
+/// throws, does nothing until signed in, and remembers locally which calls the server has (by the
+/// recording upload's key), so a failed request leaves its calls pending for the next run.
 /// </summary>
 public sealed class CallLogSyncService : ICallLogSyncService
 {
@@ -40,7 +40,7 @@ public sealed class CallLogSyncService : ICallLogSyncService
     public async Task SyncNewCallsAsync(IReadOnlyList<CallHistoryModel> allCalls)
     {
         var synced = (await _storage.GetAsync<List<string>>(SyncedKey))?.ToHashSet() ?? new HashSet<string>();
-        var pending = allCalls.Where(c => !synced.Contains(Key(c))).ToList();
+        var pending = allCalls.Where(c => !synced.Contains(CallRecordingUploadService.Key(c))).ToList();
         if (pending.Count > 0)
             await SendAsync(ApiConfiguration.CallLogSyncEndpoint, pending, dtos => dtos);
     }
@@ -67,7 +67,7 @@ public sealed class CallLogSyncService : ICallLogSyncService
             }
 
             var synced = await _storage.GetAsync<List<string>>(SyncedKey) ?? new List<string>();
-            synced.AddRange(calls.Select(Key).Except(synced));
+            synced.AddRange(calls.Select(CallRecordingUploadService.Key).Except(synced));
             await _storage.SetAsync(SyncedKey, synced);
             SyncPrefs.UpdateStatus(s => s.LastCallLogSyncAt = DateTime.UtcNow);
         }
@@ -77,9 +77,4 @@ public sealed class CallLogSyncService : ICallLogSyncService
             _logger.LogWarning(ex, "Call log sync failed silently");
         }
     }
-
-    /// <summary>
-    /// A call is known by the same key as its recording upload.
-    /// </summary>
-    private static string Key(CallHistoryModel c) => CallRecordingUploadService.Key(c);
 }
