@@ -64,20 +64,21 @@ public class LeadsTests : IDisposable
     }
 
     [Fact]
-    public async Task DashboardCountsTheUsersLeadsByStatus()
+    public async Task DashboardCountsEveryLeadByStatus()
     {
         var api = new LeadApiService(new HttpClient());
-        foreach (var (status, user) in new[] { ("Pending", 1), ("Pending", 1), ("Converted", 1), ("Converted", 2) })
+        foreach (var (status, user) in new (string, int?)[] { ("Pending", 1), ("Pending", null), ("Converted", 1), ("Follow Up", 2) })
             await api.CreateLeadAsync(new LeadModel { MobileNumber = "+919800000000", Status = status, UserId = user });
         await using var app = MauiProgram.CreateMauiApp();
         using var context = await SignedInPagesAsync(app);
 
         var dashboard = context.Render<Dashboard>();
 
-        dashboard.WaitForAssertion(() => Assert.Equal("3", dashboard.Find("#total").TextContent));
+        dashboard.WaitForAssertion(() => Assert.Equal("4", dashboard.Find("#total").TextContent));
         var tiles = dashboard.FindAll(".db-tile").Select(t => t.TextContent.Trim()).ToList();
         Assert.Contains(tiles, t => t.StartsWith("2") && t.EndsWith("Pending"));
         Assert.Contains(tiles, t => t.StartsWith("1") && t.EndsWith("Converted"));
+        Assert.Contains(tiles, t => t.StartsWith("1") && t.EndsWith("Follow Up"));
         Assert.Contains("Phone · Android - 14", dashboard.Find(".db-device").TextContent);
     }
 
