@@ -72,11 +72,15 @@ public class CallPopupTests : IDisposable
         popup.WaitForAssertion(() => Assert.Contains("Lead saved successfully!", popup.Markup));
         Assert.Equal(("+919811111111", "Mosquito Net"), (TestHost.Store.Data.Leads[0].MobileNumber, TestHost.Store.Data.Leads[0].InquiryType));
 
-        var casual = context.Render<CallPopup>();
-        casual.WaitForAssertion(() => Assert.Equal("Ravi", casual.Find(".cp-name").TextContent));
-        await casual.InvokeAsync(() => casual.Find("#markCasual").Click());
-        casual.WaitForAssertion(() => Assert.Equal("http://localhost/callhistory", navigation.Uri));
-        Assert.Equal("CASUAL", (await storage.GetAsync<CallInfoModel>("current_call"))!.CallType);
+        TestHost.PhoneState(TelephonyManager.ExtraStateRinging, "+911111100000");
+        TestHost.PhoneState(TelephonyManager.ExtraStateIdle, "+911111100000");
+
+        popup.WaitForAssertion(() => Assert.Equal("+911111100000", popup.Find(".cp-name").TextContent));
+        Assert.Empty(popup.FindAll("#phone"));
+        await popup.InvokeAsync(() => popup.Find("#markCasual").Click());
+        popup.WaitForAssertion(() => Assert.Equal("http://localhost/callhistory", navigation.Uri));
+        var casual = await storage.GetAsync<CallInfoModel>("current_call");
+        Assert.Equal(("+911111100000", "CASUAL"), (casual!.PhoneNumber, casual.CallType));
     }
 
     [Fact]
