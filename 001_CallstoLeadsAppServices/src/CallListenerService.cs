@@ -545,13 +545,18 @@ var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
                 if (!file.Exists())
                     return Task.FromResult<string?>(null);
 
-                // Open with system's audio player
-                var uri = Android.Net.Uri.FromFile(file);
+                // Open with system's audio player. Another app can't be handed a file:// URI, so the
+                // recording's MediaStore row gives the content:// URI that the player may read.
+                var media = Android.Provider.MediaStore.Audio.Media.ExternalContentUri!;
+                using var cursor = context?.ContentResolver?.Query(media, new[] { "_id" }, "_data = ?", new[] { recordingPath }, null);
+                if (cursor == null || !cursor.MoveToFirst())
+                    return Task.FromResult<string?>(null);
+                var uri = Android.Net.Uri.WithAppendedPath(media, cursor.GetLong(0).ToString());
                 var intent = new Intent(Intent.ActionView);
                 intent.SetDataAndType(uri, "audio/*");
                 // NewTask is needed because the activity is started from the application context,
                 // not from an Activity.
-                intent.AddFlags(ActivityFlags.NewTask);
+                intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission);
                 
                 context?.StartActivity(intent);
                 return Task.FromResult<string?>(recordingPath);

@@ -24,7 +24,14 @@ namespace Android.Content
             _ => null
         };
 
-        public virtual void StartActivity(Intent intent) => Device.Log("ActivityManager", "START " + intent);
+        /// <summary>
+        /// As on Android 7 and later, a file:// URI handed to another app throws instead of starting it.
+        /// </summary>
+        public virtual void StartActivity(Intent intent)
+        {
+            if (intent.Data?.Scheme == "file") throw new OS.FileUriExposedException(intent.Data + " exposed beyond app through Intent.getData()");
+            Device.Log("ActivityManager", "START " + intent);
+        }
 
         /// <summary>
         /// Delivers the intent to a new instance of each receiver that the app's manifest declares
@@ -48,6 +55,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
+        GrantReadUriPermission = 0x00000001,
         ClearTop = 0x04000000,
         NewTask = 0x10000000
     }

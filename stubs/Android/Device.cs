@@ -65,6 +65,8 @@ namespace Android.Runtime
             {
                 var path = Path.Combine(Folder, table + ".json");
                 var rows = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) as JsonArray ?? new JsonArray() : new JsonArray();
+                // As the providers do, each new row gets the next _id.
+                row["_id"] ??= rows.Count + 1;
                 rows.Add(row);
                 File.WriteAllText(path, rows.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
             }

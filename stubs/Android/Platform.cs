@@ -97,6 +97,11 @@ namespace Android.App
 namespace Android.OS
 {
     public class Bundle { }
+
+    public class FileUriExposedException : Exception
+    {
+        public FileUriExposedException(string message) : base(message) { }
+    }
 }
 
 namespace Android.Content.PM

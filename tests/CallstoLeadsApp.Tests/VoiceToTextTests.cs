@@ -78,7 +78,8 @@ public class VoiceToTextTests : IDisposable
         var page = context.Render<Transcriptions>();
         page.WaitForAssertion(() => Assert.Equal("Synced", page.Find(".tr-badge").TextContent));
         await page.InvokeAsync(() => page.Find(".tr-btn--open").Click());
-        page.WaitForAssertion(() => Assert.Contains($"dat=file://{recording} typ=audio/*", _host.Log.ToString()));
+        // The player is handed the recording's media URI with leave to read it.
+        page.WaitForAssertion(() => Assert.Contains("dat=content://media/external/audio/media/1 typ=audio/* flg=0x10000001", _host.Log.ToString()));
     }
 
     [Fact]

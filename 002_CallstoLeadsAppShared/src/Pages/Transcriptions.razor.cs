@@ -321,13 +321,14 @@ namespace CallstoLeadsApp.Shared.Pages
             {
                 byte[] bytes = await File.ReadAllBytesAsync(rec.RecordingPath);
                 string mime = GetMimeType(rec.RecordingPath);
-                _audioDataUrl = $"data:{mime};base64,{Convert.ToBase64String(bytes)}";
+                // A click on another record while this file loaded moved playback there.
+                if (_playingId == rec.Id) _audioDataUrl = $"data:{mime};base64,{Convert.ToBase64String(bytes)}";
             }
             catch (Exception ex)
             {
                 // The message is shown only while this record stays the playing one; stopping it
                 // clears the message.
-                _audioError = "Could not load audio: " + ex.Message;
+                if (_playingId == rec.Id) _audioError = "Could not load audio: " + ex.Message;
             }
         }
 
