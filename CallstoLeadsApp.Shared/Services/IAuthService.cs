@@ -1,7 +1,30 @@
-namespace CallstoLeadsApp.Shared.Services;
+using CallstoLeadsApp.Shared.Models;
 
-/// <summary>
-/// UserId is what recording uploads send as the userId form field.
-/// </summary>
-public record AuthUser(int UserId, string Name, string Email, string? BusinessName, string PlanName, int MonthlyLimit);
-public record AuthResult(bool Success, string Message, AuthUser? User);
+namespace CallstoLeadsApp.Shared.Services
+{
+    /// <summary>
+    /// Authentication service interface
+    /// </summary>
+    public interface IAuthService
+    {
+        /// <summary>
+        /// Authenticate user with email and password
+        /// </summary>
+        Task<AuthResult> LoginAsync(string email, string password);
+
+        /// <summary>
+        /// Logout current user
+        /// </summary>
+        Task LogoutAsync();
+
+        /// <summary>
+        /// Check if user is authenticated
+        /// </summary>
+        Task<bool> IsAuthenticatedAsync();
+
+        /// <summary>
+        /// Get current user information
+        /// </summary>
+        Task<AuthUser?> GetCurrentUserAsync();
+    }
+}
