@@ -9,7 +9,7 @@ namespace CallstoLeadsApp.Shared.ViewModels
     public class CallHistoryViewModel : INotifyPropertyChanged
     {
         private readonly ICallListenerService _callListenerService;
-        public readonly ILeadApiService _leadApiService;
+        private readonly ILeadApiService _leadApiService;
 
         public ObservableCollection<CallHistoryModel> CallHistory { get; set; }
         public ObservableCollection<CallHistoryModel> FilteredCallHistory { get; set; }

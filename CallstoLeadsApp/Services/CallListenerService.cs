@@ -97,7 +97,7 @@ namespace CallstoLeadsApp.Services
 
                 // The cursor reads run on a worker thread. The permission check before them runs
                 // on the caller's context.
-                calls = await Task.Run(() => QueryCallLogsAsync());
+                calls = await Task.Run(() => QueryCallLogs());
             }
             catch (Exception)
             {
@@ -106,7 +106,7 @@ namespace CallstoLeadsApp.Services
             return calls;
         }
 
-        private List<CallHistoryModel> QueryCallLogsAsync()
+        private List<CallHistoryModel> QueryCallLogs()
         {
             var calls = new List<CallHistoryModel>();
             
@@ -186,7 +186,7 @@ namespace CallstoLeadsApp.Services
                                 };
                                 
                                 // Convert timestamp to DateTime
-                                var epoch = DateTimeOffset.FromUnixTimeMilliseconds(dateMs).UtcDateTime;
+                                var callTime = DateTimeOffset.FromUnixTimeMilliseconds(dateMs).UtcDateTime;
                                 
 // With no subscription_id column, the call is put on SIM 1.
 var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
@@ -196,7 +196,7 @@ var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
                                     Id = Guid.NewGuid().ToString(),
                                     PhoneNumber = phoneNumber,
                                     ContactName = string.IsNullOrWhiteSpace(contactName)? null : contactName,
-                                    CallTime = epoch,
+                                    CallTime = callTime,
                                     CallDuration = durationSec,
                                     CallType = callTypeString,
                                     SimSlot = simSlot,
@@ -482,7 +482,7 @@ var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
                     }
                 }
 
-                return await Task.Run(() => QueryContactNameAsync(phoneNumber));
+                return await Task.Run(() => QueryContactName(phoneNumber));
             }
             catch (Exception)
             {
@@ -490,7 +490,7 @@ var simSlot = simSlotRaw != null ? ResolveSimSlot(simSlotRaw, simMap) : 1;
             }
         }
 
-        private string? QueryContactNameAsync(string phoneNumber)
+        private string? QueryContactName(string phoneNumber)
         {
             try
             {
