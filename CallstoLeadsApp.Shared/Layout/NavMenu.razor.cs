@@ -1,10 +1,14 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Routing;
+
 namespace CallstoLeadsApp.Shared.Layout;
 
 /// <summary>
 /// Renders two menus every time: a top bar with a collapsible link list, then a separate sidebar
 /// (nav-container). Both carry the same routes, so a new page needs a link added in both places.
 /// </summary>
-public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
+public class NavMenu : ComponentBase
 {
     /// <summary>
     /// The integer passed with each call is a sequence number that the renderer uses to match
@@ -12,7 +16,7 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
     /// and it must stay the same for the same frame. Renumbering or reusing them makes the diff
     /// treat elements as replaced rather than updated.
     /// </summary>
-    protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         // The b-0y1vl86ti0 attribute on every element is the scoped-CSS marker. New markup in this
         // component needs the same attribute to match any scoped selectors.
@@ -32,16 +36,16 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(8, "div");
         __builder.AddAttribute(9, "class", "nav-item px-3");
         __builder.AddAttribute(10, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(11);
-        __builder.AddComponentParameter(12, "class", (object)"nav-link");
-        __builder.AddComponentParameter(13, "href", (object)"/");
+        __builder.OpenComponent<NavLink>(11);
+        __builder.AddComponentParameter(12, "class", "nav-link");
+        __builder.AddComponentParameter(13, "href", "/");
         // Match All makes "/" active only on the exact root URL. With the default prefix match it
         // would also be active on every page, since every path starts with "/".
-        __builder.AddComponentParameter(14, "Match", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.Routing.NavLinkMatch>(Microsoft.AspNetCore.Components.Routing.NavLinkMatch.All));
+        __builder.AddComponentParameter(14, "Match", NavLinkMatch.All);
         // ChildContent is a RenderFragment run with its own builder (__builder2). Its sequence
         // numbers still come from the same counting as the outer calls, so keep them unique across
         // the whole method.
-        __builder.AddAttribute(15, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.AddAttribute(15, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(16, "<span class=\"oi oi-home\" b-0y1vl86ti0></span> Dashboard\r\n            ");
         }
@@ -52,12 +56,12 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(18, "div");
         __builder.AddAttribute(19, "class", "nav-item px-3");
         __builder.AddAttribute(20, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(21);
-        __builder.AddComponentParameter(22, "class", (object)"nav-link");
+        __builder.OpenComponent<NavLink>(21);
+        __builder.AddComponentParameter(22, "class", "nav-link");
         // Without a Match parameter, NavLink uses prefix matching, so this link is also active on
         // any path below /callhistory.
-        __builder.AddComponentParameter(23, "href", (object)"/callhistory");
-        __builder.AddAttribute(24, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.AddComponentParameter(23, "href", "/callhistory");
+        __builder.AddAttribute(24, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(25, "<span class=\"oi oi-phone\" b-0y1vl86ti0></span> Call History\r\n            ");
         }
@@ -68,10 +72,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(27, "div");
         __builder.AddAttribute(28, "class", "nav-item px-3");
         __builder.AddAttribute(29, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(30);
-        __builder.AddComponentParameter(31, "class", (object)"nav-link");
-        __builder.AddComponentParameter(32, "href", (object)"/new-lead");
-        __builder.AddAttribute(33, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(30);
+        __builder.AddComponentParameter(31, "class", "nav-link");
+        __builder.AddComponentParameter(32, "href", "/new-lead");
+        __builder.AddAttribute(33, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(34, "<span class=\"oi oi-plus\" b-0y1vl86ti0></span> Add New Lead\r\n   ");
         }
@@ -82,10 +86,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(36, "div");
         __builder.AddAttribute(37, "class", "nav-item px-3");
         __builder.AddAttribute(38, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(39);
-        __builder.AddComponentParameter(40, "class", (object)"nav-link");
-        __builder.AddComponentParameter(41, "href", (object)"/leads");
-        __builder.AddAttribute(42, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(39);
+        __builder.AddComponentParameter(40, "class", "nav-link");
+        __builder.AddComponentParameter(41, "href", "/leads");
+        __builder.AddAttribute(42, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(43, "<span class=\"oi oi-list\" b-0y1vl86ti0></span> All Leads\r\n            ");
         }
@@ -96,10 +100,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(45, "div");
         __builder.AddAttribute(46, "class", "nav-item px-3");
         __builder.AddAttribute(47, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(48);
-        __builder.AddComponentParameter(49, "class", (object)"nav-link");
-        __builder.AddComponentParameter(50, "href", (object)"/call-popup");
-        __builder.AddAttribute(51, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(48);
+        __builder.AddComponentParameter(49, "class", "nav-link");
+        __builder.AddComponentParameter(50, "href", "/call-popup");
+        __builder.AddAttribute(51, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(52, "<span class=\"oi oi-chat\" b-0y1vl86ti0></span> Call Notifications\r\n     ");
         }
@@ -110,10 +114,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(54, "div");
         __builder.AddAttribute(55, "class", "nav-item px-3");
         __builder.AddAttribute(56, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(57);
-        __builder.AddComponentParameter(58, "class", (object)"nav-link");
-        __builder.AddComponentParameter(59, "href", (object)"/transcriptions");
-        __builder.AddAttribute(60, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(57);
+        __builder.AddComponentParameter(58, "class", "nav-link");
+        __builder.AddComponentParameter(59, "href", "/transcriptions");
+        __builder.AddAttribute(60, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(61, "<span class=\"oi oi-microphone\" b-0y1vl86ti0></span> Call Transcripts\r\n            ");
         }
@@ -146,12 +150,12 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(78, "div");
         __builder.AddAttribute(79, "class", "nav-item");
         __builder.AddAttribute(80, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(81);
+        __builder.OpenComponent<NavLink>(81);
         // Same exact-match rule as the top-bar Dashboard link, for the same reason.
-        __builder.AddComponentParameter(82, "href", (object)"/");
-        __builder.AddComponentParameter(83, "class", (object)"nav-link");
-        __builder.AddComponentParameter(84, "Match", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.Routing.NavLinkMatch>(Microsoft.AspNetCore.Components.Routing.NavLinkMatch.All));
-        __builder.AddAttribute(85, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.AddComponentParameter(82, "href", "/");
+        __builder.AddComponentParameter(83, "class", "nav-link");
+        __builder.AddComponentParameter(84, "Match", NavLinkMatch.All);
+        __builder.AddAttribute(85, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(86, "<span class=\"icon\" b-0y1vl86ti0>📊</span>\r\n      ");
             __builder2.AddMarkupContent(87, "<span class=\"label\" b-0y1vl86ti0>Dashboard</span>");
@@ -163,10 +167,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(89, "div");
         __builder.AddAttribute(90, "class", "nav-item");
         __builder.AddAttribute(91, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(92);
-        __builder.AddComponentParameter(93, "href", (object)"/callhistory");
-        __builder.AddComponentParameter(94, "class", (object)"nav-link");
-        __builder.AddAttribute(95, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(92);
+        __builder.AddComponentParameter(93, "href", "/callhistory");
+        __builder.AddComponentParameter(94, "class", "nav-link");
+        __builder.AddAttribute(95, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(96, "<span class=\"icon\" b-0y1vl86ti0>📞</span>\r\n  ");
             __builder2.AddMarkupContent(97, "<span class=\"label\" b-0y1vl86ti0>Call History</span>");
@@ -178,10 +182,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(99, "div");
         __builder.AddAttribute(100, "class", "nav-item");
         __builder.AddAttribute(101, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(102);
-        __builder.AddComponentParameter(103, "href", (object)"/leads");
-        __builder.AddComponentParameter(104, "class", (object)"nav-link");
-        __builder.AddAttribute(105, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(102);
+        __builder.AddComponentParameter(103, "href", "/leads");
+        __builder.AddComponentParameter(104, "class", "nav-link");
+        __builder.AddAttribute(105, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(106, "<span class=\"icon\" b-0y1vl86ti0>📋</span>\r\n          ");
             __builder2.AddMarkupContent(107, "<span class=\"label\" b-0y1vl86ti0>All Leads</span>");
@@ -193,10 +197,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(109, "div");
         __builder.AddAttribute(110, "class", "nav-item");
         __builder.AddAttribute(111, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(112);
-        __builder.AddComponentParameter(113, "href", (object)"/new-lead");
-        __builder.AddComponentParameter(114, "class", (object)"nav-link");
-        __builder.AddAttribute(115, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(112);
+        __builder.AddComponentParameter(113, "href", "/new-lead");
+        __builder.AddComponentParameter(114, "class", "nav-link");
+        __builder.AddAttribute(115, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(116, "<span class=\"icon\" b-0y1vl86ti0>➕</span>\r\n           ");
             __builder2.AddMarkupContent(117, "<span class=\"label\" b-0y1vl86ti0>Add New Lead</span>");
@@ -213,10 +217,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(123, "div");
         __builder.AddAttribute(124, "class", "nav-item");
         __builder.AddAttribute(125, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(126);
-        __builder.AddComponentParameter(127, "href", (object)"/call-popup");
-        __builder.AddComponentParameter(128, "class", (object)"nav-link");
-        __builder.AddAttribute(129, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(126);
+        __builder.AddComponentParameter(127, "href", "/call-popup");
+        __builder.AddComponentParameter(128, "class", "nav-link");
+        __builder.AddAttribute(129, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(130, "<span class=\"icon\" b-0y1vl86ti0>🔔</span>\r\n       ");
             __builder2.AddMarkupContent(131, "<span class=\"label\" b-0y1vl86ti0>Call Notifications</span>");
@@ -228,10 +232,10 @@ public class NavMenu : Microsoft.AspNetCore.Components.ComponentBase
         __builder.OpenElement(133, "div");
         __builder.AddAttribute(134, "class", "nav-item");
         __builder.AddAttribute(135, "b-0y1vl86ti0");
-        __builder.OpenComponent<Microsoft.AspNetCore.Components.Routing.NavLink>(136);
-        __builder.AddComponentParameter(137, "href", (object)"/transcriptions");
-        __builder.AddComponentParameter(138, "class", (object)"nav-link");
-        __builder.AddAttribute(139, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
+        __builder.OpenComponent<NavLink>(136);
+        __builder.AddComponentParameter(137, "href", "/transcriptions");
+        __builder.AddComponentParameter(138, "class", "nav-link");
+        __builder.AddAttribute(139, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(140, "<span class=\"icon\" b-0y1vl86ti0>🎙\uFE0F</span>\r\n                    ");
             __builder2.AddMarkupContent(141, "<span class=\"label\" b-0y1vl86ti0>Call Transcripts</span>");
