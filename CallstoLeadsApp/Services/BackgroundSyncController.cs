@@ -21,8 +21,8 @@ namespace CallstoLeadsApp.Services
                 return;
             }
 
-            var minutes = Math.Max(15, settings.SyncIntervalMinutes);
-            var request = PeriodicWorkRequest.Builder.From<CallSyncWorker>(TimeSpan.FromMinutes(minutes)).Build();
+            // WorkManager raises a shorter interval to its own floor.
+            var request = PeriodicWorkRequest.Builder.From<CallSyncWorker>(TimeSpan.FromMinutes(settings.SyncIntervalMinutes)).Build();
             workManager.EnqueueUniquePeriodicWork(WorkName, ExistingPeriodicWorkPolicy.Update, request);
         }
     }
