@@ -112,6 +112,8 @@ namespace CallstoLeadsApp.Shared.VoiceToText
             await _processing.WaitAsync();
             try
             {
+                // A copy read before the wait may since have been processed; the stored one counts.
+                record = (await _store.GetAllAsync()).FirstOrDefault(r => r.Id == record.Id) ?? record;
                 if (record.Status == TranscriptionStatus.Pending)
                 {
                     if (!await _engine.IsAvailableAsync())
